@@ -29,6 +29,7 @@ namespace WeatherGrabber
 		/// </summary>
 		private ArrayList locID;
 		private System.Windows.Forms.Button btnCancel;
+		private System.Windows.Forms.Button btnProxy;
 
 		public AddLocation()
 		{
@@ -64,6 +65,7 @@ namespace WeatherGrabber
 			this.txtSearch = new System.Windows.Forms.TextBox();
 			this.label2 = new System.Windows.Forms.Label();
 			this.btnAdd = new System.Windows.Forms.Button();
+			this.btnProxy = new System.Windows.Forms.Button();
 			this.groupBox1.SuspendLayout();
 			this.SuspendLayout();
 			// 
@@ -75,7 +77,8 @@ namespace WeatherGrabber
                                                                               this.btnSearch,
                                                                               this.txtSearch,
                                                                               this.label2,
-                                                                              this.btnAdd});
+                                                                              this.btnAdd,
+                                                                              this.btnProxy});
 			this.groupBox1.Location = new System.Drawing.Point(8, 8);
 			this.groupBox1.Name = "groupBox1";
 			this.groupBox1.Size = new System.Drawing.Size(344, 184);
@@ -134,6 +137,15 @@ namespace WeatherGrabber
 			this.btnAdd.TabIndex = 8;
 			this.btnAdd.Text = "Add Location";
 			this.btnAdd.Click += new System.EventHandler(this.btnAdd_Click);
+			// 
+			// btnProxy
+			// 
+			this.btnProxy.Location = new System.Drawing.Point(8, 152);
+			this.btnProxy.Name = "btnProxy";
+			this.btnProxy.Size = new System.Drawing.Size(96, 23);
+			this.btnProxy.TabIndex = 14;
+			this.btnProxy.Text = "Proxy Settings";
+			this.btnProxy.Click += new System.EventHandler(this.btnProxy_Click);
 			// 
 			// AddLocation
 			// 
