@@ -7,5 +7,7 @@ dotnet build "$root/002_WeatherGrabber" -v q -nologo >/dev/null
 . "$root/stubs/env.sh"
 # The tray icon and its menu need a system tray.
 pgrep -x trayer >/dev/null || { trayer --edge top --align right --widthtype pixel --width 120 --heighttype pixel --height 24 >/dev/null 2>&1 & }
+# Programs are started in C:\, which stands for the Windows drive root in the folder it runs from.
+mkdir -p "$out/C:\\"
 cd "$out"
 exec mono WeatherGrabber.exe

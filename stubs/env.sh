@@ -10,3 +10,8 @@ if [ -z "$DISPLAY" ]; then
   export DISPLAY=:99
 fi
 export http_proxy=http://127.0.0.1:$WG_PORT MONO_IOMAP=all
+# Windows always has the machine-wide Run key; Mono's registry makes it only on first write.
+mkdir -p /etc/mono/registry/LocalMachine/software/microsoft/windows/currentversion/run
+# The launcher stand-ins of stubs/bin log to LAUNCH_LOG; EventLog entries go to a local folder.
+mkdir -p "$out/eventlog"
+export PATH=$root/stubs/bin:$PATH LAUNCH_LOG=$out/launch.log MONO_EVENTLOG_TYPE=local:$out/eventlog
