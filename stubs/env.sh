@@ -6,7 +6,7 @@ if ! (exec 3<>/dev/tcp/127.0.0.1/$WG_PORT) 2>/dev/null; then
   for i in 1 2 3 4 5 6 7 8 9 10; do (exec 3<>/dev/tcp/127.0.0.1/$WG_PORT) 2>/dev/null && break; sleep 0.5; done
 fi
 if [ -z "$DISPLAY" ]; then
-  [ -e /tmp/.X11-unix/X99 ] || { Xvfb :99 -screen 0 1024x768x24 >/dev/null 2>&1 & sleep 2; }
+  pgrep -f "Xvfb :99" >/dev/null || { rm -f /tmp/.X99-lock; Xvfb :99 -screen 0 1024x768x24 >/dev/null 2>&1 & sleep 2; }
   export DISPLAY=:99
 fi
 export http_proxy=http://127.0.0.1:$WG_PORT MONO_IOMAP=all
