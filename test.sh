@@ -8,5 +8,7 @@ if ! command -v mono >/dev/null || ! command -v Xvfb >/dev/null || ! command -v 
   apt-get update
   DEBIAN_FRONTEND=noninteractive apt-get install -y mono-complete xvfb trayer
 fi
+# The build restores from NuGet directly; only the tests go through the stand-in proxy.
+dotnet build "$root/WeatherGrabber.sln"
 . "$root/stubs/env.sh"
-dotnet test "$root/WeatherGrabber.sln"
+dotnet test --no-build "$root/WeatherGrabber.sln"
