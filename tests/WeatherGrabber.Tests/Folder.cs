@@ -8,20 +8,20 @@ using Xunit;
 namespace WeatherGrabber.Tests
 {
 	/// <summary>
-	/// A new folder holding the program's shipped settings.xml, maps.xml and html/xsl, with both
-	/// handlers initialized on it and settings loaded, as Form1 does at startup.
+	/// A folder (a new one unless given) holding the program's shipped settings.xml, maps.xml and
+	/// html/xsl, with both handlers initialized on it and settings loaded, as Form1 does at startup.
 	/// </summary>
 	static class Folder
 	{
-		public static string Make()
+		public static string Make(string path = null)
 		{
 			string from = AppDomain.CurrentDomain.BaseDirectory;
-			string path = Path.Combine(Path.GetTempPath(), "wg-" + Guid.NewGuid().ToString("N"));
+			path = path ?? Path.Combine(Path.GetTempPath(), "wg-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Path.Combine(path, "html", "xsl"));
 			foreach (string file in new[] { "settings.xml", "maps.xml" })
-				File.Copy(Path.Combine(from, file), Path.Combine(path, file));
+				File.Copy(Path.Combine(from, file), Path.Combine(path, file), true);
 			foreach (string xsl in Directory.GetFiles(Path.Combine(from, "html", "xsl")))
-				File.Copy(xsl, Path.Combine(path, "html", "xsl", Path.GetFileName(xsl)));
+				File.Copy(xsl, Path.Combine(path, "html", "xsl", Path.GetFileName(xsl)), true);
 			SettingsHandler.Initialize("settings.xml", path);
 			SettingsHandler.LoadSettings();
 			LocationHandler.Initialize("locations.xml", path);
