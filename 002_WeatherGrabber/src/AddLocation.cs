@@ -191,9 +191,10 @@ namespace WeatherGrabber
 			{
 				listBox1.Items.Clear();
 				// Cleared together with the list so row indexes keep matching the ids of the new
-				// search.
+				// search, and Add waits for a pick from it.
 				locID.Clear();
-				uri += txtSearch.Text;
+				btnAdd.Enabled = false;
+				uri += Uri.EscapeDataString(txtSearch.Text);
 
 				try 
 				{
@@ -216,9 +217,12 @@ namespace WeatherGrabber
 						}
 					}
 				}
-				catch (Exception) 
+				catch (Exception exc) 
 				{
-					MessageBox.Show("Invalid location specified", "No Matches", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+					// A failed request or an unreadable reply is told as itself, and only once.
+					MessageBox.Show(exc.Message, "Error searching locations", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+					this.Cursor = Cursors.Default;
+					return;
 				}
 				finally 
 				{

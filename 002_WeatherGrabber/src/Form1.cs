@@ -660,6 +660,7 @@ namespace WeatherGrabber
 			if (closeX) 
 			{
 				Close();
+				return;
 			}
 			LoadComboBox();
 			// When offline, the form still loads its settings and marks the tray with "X". current
@@ -920,11 +921,12 @@ namespace WeatherGrabber
 		
 		/// <summary>
 		/// Runs on every selection change, including the one LoadComboBox causes by setting
-		/// SelectedIndex. SelectedValue is the ID column because ValueMember is "ID".
+		/// SelectedIndex. SelectedValue is the ID column because ValueMember is "ID"; it is null when
+		/// no place is selected, and then nothing is fetched.
 		/// </summary>
 		private void comboLocation_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			if (!current.Equals(string.Empty)) // If Weather Grabber is running, update weather
+			if (!current.Equals(string.Empty) && comboLocation.SelectedValue != null) // If Weather Grabber is running, update weather
 			{
 				if (!IsInternetWorking()) 
 				{
@@ -1176,9 +1178,9 @@ namespace WeatherGrabber
 		#endregion
 		#region WndProc for system shutdown
 		/// <summary>
-		/// Windows sends WM_QUERYENDSESSION (17) before logoff or shutdown. The base handler runs
-		/// first so the default reply is made. Setting closeX then makes Form1_Closing save and
-		/// exit instead of cancelling and hiding to the tray, which would otherwise leave settings
+		/// Windows sends WM_QUERYENDSESSION (17) before logoff or shutdown. closeX is set first, so
+		/// the Closing that the base handler raises saves and lets the session end instead of
+		/// cancelling and hiding to the tray, which would refuse the shutdown and leave settings
 		/// unsaved.
 		/// </summary>
 		protected override void WndProc(ref System.Windows.Forms.Message m)
@@ -1187,8 +1189,8 @@ namespace WeatherGrabber
 			switch (m.Msg)
 			{
 				case WM_QUERYENDSESSION:
-					base.WndProc(ref m);
 					closeX = true;
+					base.WndProc(ref m);
 					this.Close();
 		      return;
 			}
@@ -1361,12 +1363,15 @@ namespace WeatherGrabber
 
 			DestroyIcon(Hicon);
 			font.Dispose();
+			graphics.Dispose();
+			brush.Dispose();
+			bitmap.Dispose();
 		}
 
 		/// <summary>
 		/// The temperature from wh must be an integer string, or int.Parse throws. With
 		/// ShowFirstDigit set, the leading 1 of a three-digit reading is dropped so it fits the
-		/// icon: "105" becomes 5 and then "05".
+		/// icon: "105" becomes 5 and then "05", and "112" becomes "12".
 		/// </summary>
 		private string RefreshIconText() 
 		{
@@ -1387,6 +1392,10 @@ namespace WeatherGrabber
 				if (t < 10) 
 				{
 					temp = "0" + t.ToString();
+				}
+				else 
+				{
+					temp = t.ToString();
 				}
 			}
 			return temp;
@@ -1423,7 +1432,7 @@ namespace WeatherGrabber
 		#endregion
 		#region Load Combo Box
 		/// <summary>
-		/// FindString matches the start of an item, ignoring case. If DefaultCity is not found it
+		/// FindStringExact matches the whole item, ignoring case. If DefaultCity is not found it
 		/// returns -1, which clears the selection.
 		/// </summary>
 		public void LoadComboBox() 
@@ -1431,7 +1440,7 @@ namespace WeatherGrabber
 			comboLocation.DataSource = LocationHandler.GetDataSet().Tables[0].DefaultView;
 			comboLocation.DisplayMember = "CITY";
 			comboLocation.ValueMember = "ID";
-			int i = comboLocation.FindString(SettingsHandler.GetSetting("DefaultCity") as string);
+			int i = comboLocation.FindStringExact(SettingsHandler.GetSetting("DefaultCity") as string);
 			comboLocation.SelectedIndex = i;
 		}
 
@@ -1440,7 +1449,7 @@ namespace WeatherGrabber
 		/// <summary>
 		/// Checks the connection itself, so the timer path is covered too. Each view is rewritten
 		/// only when its Update* setting is exactly "true", but the browser always returns to
-		/// current conditions.
+		/// current conditions, which current then names.
 		/// </summary>
 		private void UpdateWeather() 
 		{
@@ -1467,6 +1476,7 @@ namespace WeatherGrabber
 				wh.WriteDetailed();
 			}
 			browser.Navigate(CCpath, ref o, ref o, ref o, ref o);
+			current = "cc";
 		}
 		#endregion
 		#endregion

@@ -252,8 +252,12 @@ namespace WeatherGrabber
 			{
 				SettingsHandler.SetSetting("UseMetric","false");
 			}
-			// Forecasts already shown keep their old units until they are refreshed.
-			MessageBox.Show("Please refresh your forecasts to update units","Units Changed",MessageBoxButtons.OK,MessageBoxIcon.Information);
+			// Forecasts already shown keep their old units until they are refreshed. Load only
+			// restores the saved value, so it asks nothing.
+			if (loaded) 
+			{
+				MessageBox.Show("Please refresh your forecasts to update units","Units Changed",MessageBoxButtons.OK,MessageBoxIcon.Information);
+			}
 		}
 
 		/// <summary>

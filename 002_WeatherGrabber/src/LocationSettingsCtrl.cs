@@ -16,8 +16,8 @@ namespace WeatherGrabber
 		private System.Windows.Forms.Label label1;
 		private System.ComponentModel.Container components = null;
 		/// <summary>
-		/// Stays false during the first bind, so the selection change that binding raises on Load
-		/// writes no settings.
+		/// Stays false while the list is bound, so the selection changes that binding raises write
+		/// no settings.
 		/// </summary>
 		private bool done = false;
 		private System.Windows.Forms.Button btnDelete;
@@ -154,14 +154,16 @@ namespace WeatherGrabber
 
 		private void BindLocations()
 		{
+			done = false;
 			comboLocation.DataSource = LocationHandler.GetDataSet().Tables[0].DefaultView;
 			comboLocation.DisplayMember="CITY";
 			comboLocation.ValueMember="ID";
 
-			// FindString matches by prefix and returns -1 when no city matches, which clears the
-			// selection.
-			int i = comboLocation.FindString(SettingsHandler.GetSetting("DefaultCity"));
+			// FindStringExact matches the whole city and returns -1 when no city matches, which
+			// clears the selection.
+			int i = comboLocation.FindStringExact(SettingsHandler.GetSetting("DefaultCity"));
 			comboLocation.SelectedIndex = i;
+			done = true;
 		}
 
 		private void comboLocation_SelectedIndexChanged(object sender, System.EventArgs e)

@@ -237,11 +237,12 @@ namespace WeatherGrabber
 			comboRegion.DataSource = dt; 
 			comboRegion.DisplayMember="name"; 
 			comboRegion.ValueMember="name"; 
-			// loaded is still false here, so the region handler does nothing during binding and
-			// the map list stays empty and disabled.
+			// loaded is still false here, so the region handler does nothing during binding; it is
+			// called once loaded is set, to list the first region's maps.
 			comboRegion.SelectedIndex=0; 
-			sbFileName.Text="Ready";
 			loaded=true;
+			comboRegion_SelectedIndexChanged(comboRegion, EventArgs.Empty);
+			sbFileName.Text="Ready";
 			ds.Dispose();
 			ds=null;		
 		}
@@ -321,6 +322,7 @@ namespace WeatherGrabber
 			Bitmap newsize = new Bitmap(nWidth,nHeight);
 			Graphics temp =Graphics.FromImage(newsize);
 			temp.DrawImage(b,0,0,nWidth,nHeight);
+			temp.Dispose();
 			return newsize;
 		}
 
@@ -343,14 +345,30 @@ namespace WeatherGrabber
 
 		private void LoadPicture()
 		{
+			if(picBox.Image != null)
+				picBox.Image.Dispose();
 			picBox.Image=null;
-			WebRequest Req = WebRequest.Create(comboMap.SelectedValue.ToString()); 
-			Bitmap bm = (Bitmap)Bitmap.FromStream(Req.GetResponse().GetResponseStream()); 
-			// Stretches to exactly 450x304 whatever the source's aspect ratio; the copy no longer
-			// needs bm, so bm can be disposed.
-			picBox.Image=ResizeBitmap(bm,450,304);
-			bm.Dispose();
-			bm=null;
+			WebResponse Resp = null;
+			try
+			{
+				WebRequest Req = WebRequest.Create(comboMap.SelectedValue.ToString()); 
+				Resp = Req.GetResponse();
+				Bitmap bm = (Bitmap)Bitmap.FromStream(Resp.GetResponseStream()); 
+				// Stretches to exactly 450x304 whatever the source's aspect ratio; the copy no longer
+				// needs bm, so bm can be disposed.
+				picBox.Image=ResizeBitmap(bm,450,304);
+				bm.Dispose();
+				bm=null;
+			}
+			catch(Exception exp)
+			{
+				MessageBox.Show(exp.Message,"Error loading map",MessageBoxButtons.OK,MessageBoxIcon.Error);
+			}
+			finally
+			{
+				if(Resp != null)
+					Resp.Close();
+			}
 		}
 
 		private void Maps_Closed(object sender, System.EventArgs e)
@@ -367,13 +385,12 @@ namespace WeatherGrabber
 			if(sFile.ShowDialog()==DialogResult.OK)
 			{
 				string fileName=sFile.FileName;
-				// The extension test is case-sensitive, so a name ending in "JPG" or any unlisted
-				// extension saves nothing.
-				if(fileName.EndsWith("jpg")==true || fileName.EndsWith("jpeg")==true)
+				// The extension test ignores case; a name with an unlisted extension saves nothing.
+				if(fileName.ToLower().EndsWith("jpg")==true || fileName.ToLower().EndsWith("jpeg")==true)
 					picBox.Image.Save(fileName,System.Drawing.Imaging.ImageFormat.Jpeg);
-				if(fileName.EndsWith("gif")==true)
+				if(fileName.ToLower().EndsWith("gif")==true)
 					picBox.Image.Save(fileName,System.Drawing.Imaging.ImageFormat.Gif);
-				if(fileName.EndsWith("bmp")==true)
+				if(fileName.ToLower().EndsWith("bmp")==true)
 					picBox.Image.Save(fileName,System.Drawing.Imaging.ImageFormat.Bmp);
 			}
 			sFile.Dispose();

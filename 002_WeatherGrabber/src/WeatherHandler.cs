@@ -42,7 +42,7 @@ namespace WeatherGrabber {
 
     private void GetXML(String htmlName, String xslName, String query) {
 
-      XmlTextWriter writer;
+      XmlTextWriter writer = null;
 
       //create a request for the url specified above
       WebResponse wResponse = null;
@@ -77,27 +77,35 @@ namespace WeatherGrabber {
 
       }
 
-      //get the response for the web request
-      wResponse = myWebRequest.GetResponse(); 
+      try {
+        //get the response for the web request
+        wResponse = myWebRequest.GetResponse(); 
 
-      //get the stream from the response
-      stream = wResponse.GetResponseStream();      
-      textReader = new XmlTextReader(stream);
-      // Resolvers are cleared so the downloaded document cannot pull in external entities or DTDs.
-      textReader.XmlResolver = null;
-      doc.XmlResolver = null;
+        //get the stream from the response
+        stream = wResponse.GetResponseStream();      
+        textReader = new XmlTextReader(stream);
+        // Resolvers are cleared so the downloaded document cannot pull in external entities or DTDs.
+        textReader.XmlResolver = null;
+        doc.XmlResolver = null;
 
-      doc.Load(textReader);
+        doc.Load(textReader);
 
-      trans.Load(xslName);
+        trans.Load(xslName);
 
-      writer = new XmlTextWriter(htmlName, null);
-      trans.Transform(doc, null, writer);  
+        writer = new XmlTextWriter(htmlName, null);
+        trans.Transform(doc, null, writer);  
 
-      writer.Flush();
-      writer.Close();  
-      stream.Close();
-      wResponse.Close();
+        writer.Flush();
+      }
+      finally {
+        // Closed when a reply or stylesheet fails too, so no page or connection stays open.
+        if (writer != null)
+          writer.Close();  
+        if (stream != null)
+          stream.Close();
+        if (wResponse != null)
+          wResponse.Close();
+      }
 
       // Only the current-conditions page updates the stored reading, recognised by its exact
       // output path.
@@ -114,8 +122,10 @@ namespace WeatherGrabber {
 
     private void SaveCurValues(XmlDocument doc) {
 
+      // A reply without a current reading, such as an error document, keeps the last one.
+      if (doc.SelectSingleNode("/weather/cc/tmp") == null || doc.SelectSingleNode("/weather/cc/flik") == null)
+        return;
       wobj.Location = location;
-      // Throws if the feed lacks these nodes, after the HTML has already been written.
       wobj.Temperature = doc.SelectSingleNode("/weather/cc/tmp").InnerText;
       wobj.FeelsLike = doc.SelectSingleNode("/weather/cc/flik").InnerText;     
       wobj.SaveValues();

@@ -142,5 +142,23 @@ namespace WeatherGrabber.Tests
 			Assert.True(File.Exists(P("settings.xml")));
 			Assert.True(File.Exists(P("locations.xml")));
 		}
+
+		[Fact]
+		public void AStartWithNoPlaceAddedClosesWithoutFetching()
+		{
+			// The constructor sets closeX when the first run adds no place.
+			typeof(Form1).GetField("closeX", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, true);
+			Call("Form1_Load");
+			Assert.False(File.Exists(P(Path.Combine("html", "cc.html"))));
+		}
+
+		[Fact]
+		public void ADefaultPlaceMissingFromTheListLeavesNoPlaceSelected()
+		{
+			Call("Form1_Load");
+			SettingsHandler.SetSetting("DefaultCity", "Chicago, IL");
+			form.LoadComboBox();
+			Assert.Equal(-1, Field<ComboBox>("comboLocation").SelectedIndex);
+		}
 	}
 }

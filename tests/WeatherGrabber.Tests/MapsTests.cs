@@ -35,6 +35,8 @@ namespace WeatherGrabber.Tests
 			PictureBox picture = (PictureBox)Field("picBox").GetValue(m);
 			StatusBarPanel status = (StatusBarPanel)Field("sbFileName").GetValue(m);
 			Assert.Equal("Ready", status.Text);
+			Assert.Equal(new[] { "http://maps.weather.example/us/temperature.bmp", "http://maps.weather.example/us/humidity.bmp" },
+				maps.Items.Cast<WeatherMap>().Select(map => map.Url));
 
 			regions.SelectedIndex = 2;
 			Call(m, "comboRegion_SelectedIndexChanged");
@@ -52,6 +54,21 @@ namespace WeatherGrabber.Tests
 			Call(m, "contextClear_Click");
 			Assert.Null(picture.Image);
 			Assert.Equal("Ready", status.Text);
+			m.Dispose();
+		}
+
+		[Fact]
+		public void AMapThatFailsToLoadIsReportedAndLeavesTheDialogReady()
+		{
+			string path = Folder.Make();
+			File.WriteAllText(Path.Combine(path, "maps.xml"), "<maps><region name=\"Nowhere\"><map><name>Missing</name>"
+				+ "<url>http://maps.weather.example/nowhere/temperature.bmp</url></map></region></maps>");
+			Maps m = new Maps();
+			Field("PATH").SetValue(m, Path.Combine(path, "maps.xml"));
+			Call(m, "Maps_Load");
+			Assert.Equal(new[] { "Error loading map" }, Boxes.Closed(() => Call(m, "contextRefresh_Click")));
+			Assert.Equal(Cursors.Default, m.Cursor);
+			Assert.Null(((PictureBox)Field("picBox").GetValue(m)).Image);
 			m.Dispose();
 		}
 	}

@@ -1,11 +1,23 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
 using Xunit;
 
 namespace WeatherGrabber.Tests
 {
 	public class SettingsAndLocationsTests
 	{
+		static object Member(object target, string name)
+		{
+			return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+		}
+
+		static void Call(object target, string method, params object[] args)
+		{
+			target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
+		}
+
 		[Fact]
 		public void ShippedSettingsHoldEveryNameTheProgramReads()
 		{
@@ -73,6 +85,40 @@ namespace WeatherGrabber.Tests
 			// The key is restored on load, so a saved place is found by its ID again.
 			LocationHandler.DeleteLocation("USNJ0355");
 			Assert.True(LocationHandler.IsEmpty());
+		}
+
+		[Fact]
+		public void GeneralSettingsAskForARefreshOnlyWhenTheUnitsChange()
+		{
+			Folder.Make();
+			SettingsHandler.SetSetting("UseMetric", "true");
+			GeneralSettingsCtrl general = new GeneralSettingsCtrl();
+			Assert.Empty(Boxes.Closed(() => Call(general, "GeneralSettingsCtrl_Load", general, EventArgs.Empty)));
+			CheckBox metric = (CheckBox)Member(general, "gen5");
+			Assert.True(metric.Checked);
+			Assert.Equal(new[] { "Units Changed" }, Boxes.Closed(() => metric.Checked = false));
+			Assert.Equal("false", SettingsHandler.GetSetting("UseMetric"));
+			general.Dispose();
+		}
+
+		[Fact]
+		public void LocationSettingsKeepTheSavedDefaultWhenTheListIsBoundAgain()
+		{
+			Folder.Make();
+			Assert.Throws<Exception>(() => LocationHandler.LoadLocations());
+			LocationHandler.AddLocation("New York, NY", "USNY0996");
+			LocationHandler.AddLocation("Seattle, WA", "USWA0395");
+			SettingsHandler.SetSetting("DefaultCity", "Seattle, WA");
+			SettingsHandler.SetSetting("DefaultID", "USWA0395");
+			LocationSettingsCtrl locations = new LocationSettingsCtrl();
+			Call(locations, "LocationSettingsCtrl_Load", locations, EventArgs.Empty);
+			// As the Add button does once its dialog has added a place.
+			LocationHandler.AddLocation("Chicago, IL", "USIL0225");
+			Call(locations, "BindLocations");
+			Assert.Equal("Seattle, WA", locations.comboLocation.Text);
+			Assert.Equal("Seattle, WA", SettingsHandler.GetSetting("DefaultCity"));
+			Assert.Equal("USWA0395", SettingsHandler.GetSetting("DefaultID"));
+			locations.Dispose();
 		}
 	}
 }

@@ -45,6 +45,32 @@ namespace WeatherGrabber.Tests
 		}
 
 		[Fact]
+		public void AStylesheetThatFailsLeavesThePageFreeForTheNextFetch()
+		{
+			string path = Folder.Make();
+			string xsl = Path.Combine(path, "html", "xsl", "cc_style.xslt");
+			string kept = File.ReadAllText(xsl);
+			File.WriteAllText(xsl, "<xsl:stylesheet version=\"1.0\" xmlns:xsl=\"http://www.w3.org/1999/XSL/Transform\">"
+				+ "<xsl:template match=\"/\"><html><xsl:message terminate=\"yes\">stop</xsl:message></html></xsl:template></xsl:stylesheet>");
+			WeatherHandler wh = new WeatherHandler(path, "USNY0996");
+			Assert.ThrowsAny<Exception>(() => wh.WriteCC());
+			File.WriteAllText(xsl, kept);
+			wh.WriteCC();
+			Assert.Contains("New York, NY", File.ReadAllText(Path.Combine(path, "html", "cc.html")));
+		}
+
+		[Fact]
+		public void AnErrorReplyIsWrittenAndKeepsTheLastReading()
+		{
+			string path = Folder.Make();
+			SettingsHandler.SetSetting("LastTemp", "71");
+			WeatherHandler wh = new WeatherHandler(path, "none");
+			wh.WriteCC();
+			Assert.True(File.Exists(Path.Combine(path, "html", "cc.html")));
+			Assert.Equal("71", SettingsHandler.GetSetting("LastTemp"));
+		}
+
+		[Fact]
 		public void MetricSettingChangesTheUnitsOfTheNextFetch()
 		{
 			string path = Folder.Make();
