@@ -2,8 +2,8 @@
 # Builds Weather Grabber if needed and starts it under Mono, with the stand-ins of stubs/.
 set -e
 root=$(cd "$(dirname "$0")" && pwd)
-out=$root/002_WeatherGrabber/bin/Debug/net48
-dotnet build "$root/002_WeatherGrabber" -v q -nologo >/dev/null
+out=$root/WeatherGrabber/bin/Debug/net48
+dotnet build "$root/WeatherGrabber" -v q -nologo >/dev/null
 . "$root/stubs/env.sh"
 # The tray icon and its menu need a system tray.
 pgrep -x trayer >/dev/null || { trayer --edge top --align right --widthtype pixel --width 120 --heighttype pixel --height 24 >/dev/null 2>&1 & }

@@ -3,7 +3,7 @@
 # weather stand-in server started (see stubs/env.sh).
 set -e
 root=$(cd "$(dirname "$0")" && pwd)
-out=$root/002_WeatherGrabber/bin/Debug/net48
+out=$root/WeatherGrabber/bin/Debug/net48
 if ! command -v mono >/dev/null || ! command -v Xvfb >/dev/null || ! command -v trayer >/dev/null; then
   apt-get update
   DEBIAN_FRONTEND=noninteractive apt-get install -y mono-complete xvfb trayer
