@@ -209,7 +209,7 @@ namespace WeatherGrabber
 							// The id comes from the loc element's attribute, and the text that
 							// follows it becomes the visible list entry.
 							r.MoveToAttribute("id");
-							locID.Add(r.Value.ToString());
+							locID.Add(r.Value);
 						}
 						else if ((r.NodeType == XmlNodeType.Text) && (r.Value != "Invalid location provided"))
 						{

@@ -679,7 +679,7 @@ namespace WeatherGrabber
 			// There are three startup paths. UpdateStartup downloads every enabled view. Otherwise
 			// a cached cc.html is shown and the tray uses the saved LastTemp and LastFeels. If
 			// there is no cache, cc.html is written first and the tray reads the fresh values.
-			if ((SettingsHandler.GetSetting("UpdateStartup") as string).Equals("true")) 
+			if (SettingsHandler.GetSetting("UpdateStartup").Equals("true")) 
 			{
 				Cursor = Cursors.WaitCursor;
 				UpdateWeather();
@@ -988,7 +988,7 @@ namespace WeatherGrabber
 			
 			CheckTimer();
 			UpdateTrayIcon(true);
-			if ((SettingsHandler.GetSetting("UpdateAuto") as string).Equals("true")) 
+			if (SettingsHandler.GetSetting("UpdateAuto").Equals("true")) 
 			{
 				if (!timing) 
 				{
@@ -1004,7 +1004,7 @@ namespace WeatherGrabber
 					timer1.Start();
 				}
 			}
-			else if ((SettingsHandler.GetSetting("UpdateAuto") as string).Equals("false")  && timing) 
+			else if (SettingsHandler.GetSetting("UpdateAuto").Equals("false")  && timing) 
 			{
 				timer1.Stop();
 				timer1.Enabled = false;
@@ -1071,7 +1071,7 @@ namespace WeatherGrabber
 			{
 				LoadComboBox();
 			}
-			if ((SettingsHandler.GetSetting("UpdateAuto") as string).Equals("true")) 
+			if (SettingsHandler.GetSetting("UpdateAuto").Equals("true")) 
 			{
 				if (!timing) 
 				{
@@ -1087,7 +1087,7 @@ namespace WeatherGrabber
 					timer1.Start();
 				}
 			}
-			else if ((SettingsHandler.GetSetting("UpdateAuto") as string).Equals("false")  && timing) 
+			else if (SettingsHandler.GetSetting("UpdateAuto").Equals("false")  && timing) 
 			{
 				timer1.Stop();
 				timer1.Enabled = false;
@@ -1095,7 +1095,7 @@ namespace WeatherGrabber
 			}
 			s.Dispose();
 			s = null;
-			if ((SettingsHandler.GetSetting("KeepTop") as string).Equals("true")) 
+			if (SettingsHandler.GetSetting("KeepTop").Equals("true")) 
 			{
 				this.TopMost = true;
 			}
@@ -1105,7 +1105,7 @@ namespace WeatherGrabber
 			}
 			// This setting decides whether the window X really exits or only sends the program to
 			// the tray.
-			if ((SettingsHandler.GetSetting("CloseX") as string).Equals("true")) 
+			if (SettingsHandler.GetSetting("CloseX").Equals("true")) 
 			{
 				closeX = true;
 			}
@@ -1250,7 +1250,7 @@ namespace WeatherGrabber
 		/// </summary>
 		private void CheckTimer() 
 		{
-			if ((SettingsHandler.GetSetting("UpdateAuto") as string).Equals("true") && !timing) 
+			if (SettingsHandler.GetSetting("UpdateAuto").Equals("true") && !timing) 
 			{
 				timer1.Interval = int.Parse(SettingsHandler.GetSetting("UpdateInterval"));
 				timer1.Enabled = true;
@@ -1284,7 +1284,7 @@ namespace WeatherGrabber
 		/// </summary>
 		private void LoadSettings() 
 		{
-			if ((SettingsHandler.GetSetting("MinStartup") as string).Equals("true")) 
+			if (SettingsHandler.GetSetting("MinStartup").Equals("true")) 
 			{
 				this.WindowState = FormWindowState.Minimized;
 			} 
@@ -1292,7 +1292,7 @@ namespace WeatherGrabber
 			{
 				this.WindowState = FormWindowState.Normal;
 			}
-			if ((SettingsHandler.GetSetting("KeepTop") as string).Equals("true")) 
+			if (SettingsHandler.GetSetting("KeepTop").Equals("true")) 
 			{
 				this.TopMost = true;
 			}
@@ -1300,7 +1300,7 @@ namespace WeatherGrabber
 			{
 				this.TopMost = false;
 			}
-			if ((SettingsHandler.GetSetting("CloseX") as string).Equals("true")) 
+			if (SettingsHandler.GetSetting("CloseX").Equals("true")) 
 			{
 				closeX = true;
 			}
@@ -1322,8 +1322,8 @@ namespace WeatherGrabber
 
 			if (!refreshing) 
 			{
-				iconText = SettingsHandler.GetSetting("LastTemp") as string;
-				notifyText = GetNotifyText(iconText, SettingsHandler.GetSetting("LastFeels") as string, SettingsHandler.GetSetting("DefaultCity") as string);
+				iconText = SettingsHandler.GetSetting("LastTemp");
+				notifyText = GetNotifyText(iconText, SettingsHandler.GetSetting("LastFeels"), SettingsHandler.GetSetting("DefaultCity"));
 			}
 			else 
 			{
@@ -1331,7 +1331,7 @@ namespace WeatherGrabber
 				notifyText = RefreshNotifyText();
 			}
 
-			if ((SettingsHandler.GetSetting("ShowDegSymbol") as string).Equals("true")) 
+			if (SettingsHandler.GetSetting("ShowDegSymbol").Equals("true")) 
 			{
 				iconText += "°";
 			}
@@ -1347,7 +1347,7 @@ namespace WeatherGrabber
 		/// </summary>
 		private void SetTrayIconText(string iconText, string notifyText) 
 		{
-			System.Drawing.Font font = new Font(SettingsHandler.GetSetting("FontFamily") as string, float.Parse(SettingsHandler.GetSetting("FontSize") as string), FontStyle.Regular, GraphicsUnit.Point);
+			System.Drawing.Font font = new Font(SettingsHandler.GetSetting("FontFamily"), float.Parse(SettingsHandler.GetSetting("FontSize")), FontStyle.Regular, GraphicsUnit.Point);
 			Bitmap bitmap = new Bitmap(16,16);    
 			SolidBrush brush = new SolidBrush(Color.Black);
 			Graphics graphics = Graphics.FromImage(bitmap);
@@ -1377,7 +1377,7 @@ namespace WeatherGrabber
 		{
 			string temp = string.Empty;
 
-			if ((SettingsHandler.GetSetting("ShowFeelsLike") as string).Equals("true")) 
+			if (SettingsHandler.GetSetting("ShowFeelsLike").Equals("true")) 
 			{
 				temp = wh.GetFeelsLike();
 			}
@@ -1385,7 +1385,7 @@ namespace WeatherGrabber
 			{
 				temp = wh.GetTemp();
 			}
-			if (int.Parse(temp) >= 100 && (SettingsHandler.GetSetting("ShowFirstDigit") as string).Equals("true")) 
+			if (int.Parse(temp) >= 100 && SettingsHandler.GetSetting("ShowFirstDigit").Equals("true")) 
 			{
 				short t = short.Parse(temp);
 				t -= 100;
@@ -1440,7 +1440,7 @@ namespace WeatherGrabber
 			comboLocation.DataSource = LocationHandler.GetDataSet().Tables[0].DefaultView;
 			comboLocation.DisplayMember = "CITY";
 			comboLocation.ValueMember = "ID";
-			int i = comboLocation.FindStringExact(SettingsHandler.GetSetting("DefaultCity") as string);
+			int i = comboLocation.FindStringExact(SettingsHandler.GetSetting("DefaultCity"));
 			comboLocation.SelectedIndex = i;
 		}
 
@@ -1459,19 +1459,19 @@ namespace WeatherGrabber
 				label1.Text = "Not connected to internet";
 				return;
 			}
-			if ((SettingsHandler.GetSetting("UpdateCC")as string).Equals("true")) 
+			if (SettingsHandler.GetSetting("UpdateCC").Equals("true")) 
 			{
 				wh.WriteCC();
 			}
-			if ((SettingsHandler.GetSetting("UpdateHourly") as string).Equals("true")) 
+			if (SettingsHandler.GetSetting("UpdateHourly").Equals("true")) 
 			{
 				wh.WriteHourly();
 			}
-			if ((SettingsHandler.GetSetting("UpdateTenday")as string).Equals("true")) 
+			if (SettingsHandler.GetSetting("UpdateTenday").Equals("true")) 
 			{
 				wh.WriteTenday();
 			}
-			if ((SettingsHandler.GetSetting("UpdateDetailed") as string).Equals("true")) 
+			if (SettingsHandler.GetSetting("UpdateDetailed").Equals("true")) 
 			{
 				wh.WriteDetailed();
 			}

@@ -304,9 +304,9 @@ namespace WeatherGrabber
 				foreach(XmlNode child in map.ChildNodes)
 				{
 					if(child.Name.Equals("name")==true)
-						wStation.Name = child.InnerText.ToString();
+						wStation.Name = child.InnerText;
 					else if(child.Name.Equals("url")==true)
-						wStation.Url=child.InnerText.ToString();				
+						wStation.Url=child.InnerText;				
 					
 				
 				}
