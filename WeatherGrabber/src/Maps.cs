@@ -294,23 +294,23 @@ namespace WeatherGrabber
 					break;
 				}
 			}
-			WeatherMap wStation;
+			WeatherMap weatherMap;
 			// If no region has a matching name attribute, node is still null here and this throws.
 			foreach(XmlNode map in node.ChildNodes)
 			{
-				wStation=new WeatherMap();
+				weatherMap=new WeatherMap();
 				// Only name and url children are read; a missing one leaves that field as an empty
 				// string.
 				foreach(XmlNode child in map.ChildNodes)
 				{
 					if(child.Name.Equals("name")==true)
-						wStation.Name = child.InnerText;
+						weatherMap.Name = child.InnerText;
 					else if(child.Name.Equals("url")==true)
-						wStation.Url=child.InnerText;				
+						weatherMap.Url=child.InnerText;				
 					
 				
 				}
-				rtnArray.Add(wStation);
+				rtnArray.Add(weatherMap);
 			}
 			dom=null;
 			node=null;
