@@ -912,9 +912,7 @@ namespace WeatherGrabber
 			Cursor = Cursors.WaitCursor;
 			UpdateWeather();			
 			Cursor = Cursors.Default;
-			string tmp =  "Auto updated weather at " + DateTime.Now.ToString();
-			System.Diagnostics.EventLog.WriteEntry("Weather Grabber", tmp);
-			tmp = null;
+			System.Diagnostics.EventLog.WriteEntry("Weather Grabber", "Auto updated weather at " + DateTime.Now.ToString());
 		}
 
 		#region Control Events

@@ -267,10 +267,7 @@ namespace WeatherGrabber
 		/// </summary>
 		private void ModifyRegistry(bool add) 
 		{
-			string regLoc = Application.StartupPath;
-			string reg_file = "\\WeatherGrabber.exe";
-
-			regLoc=regLoc+reg_file;
+			string regLoc = Application.StartupPath + "\\WeatherGrabber.exe";
 			RegistryKey LMRun, RK = null;
 
 			// get the info for startup keys

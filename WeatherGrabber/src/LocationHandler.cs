@@ -20,10 +20,9 @@ namespace WeatherGrabber {
 
     public static void Initialize(System.String FileName, System.String path) {
 
-      appPath = path;
       // The file path is the given folder joined to the file name with a backslash, so the folder
       // should not end in one.
-      appPath = appPath + "\\" + FileName;
+      appPath = path + "\\" + FileName;
       fileName = FileName;
       locations = new System.Data.DataSet("LocationHandler"); 
 
@@ -45,8 +44,7 @@ namespace WeatherGrabber {
         // Any read failure, including a missing file, replaces the data with an empty Location
         // table before the exception reaches the caller.
         BuildLocTable();
-        Exception e = new Exception("No locations detected, please add a new location");
-        throw e;
+        throw new Exception("No locations detected, please add a new location");
       } 
     }
 
@@ -71,8 +69,7 @@ namespace WeatherGrabber {
         locations.Tables["Location"].Rows.Add(newRow);
       } catch {
         // Any failure on Add is reported as a duplicate, whatever its actual cause.
-        Exception e = new Exception("Location already exists");
-        throw e;
+        throw new Exception("Location already exists");
       }
 
     }
@@ -87,8 +84,7 @@ namespace WeatherGrabber {
         locations.Tables["Location"].Rows.Remove(delRow);
 
       } catch {
-        Exception e = new Exception("Location not found");
-        throw e;
+        throw new Exception("Location not found");
       }
 
 

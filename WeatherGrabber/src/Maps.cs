@@ -43,8 +43,7 @@ namespace WeatherGrabber
 		{
 
 			InitializeComponent();
-			PATH=Application.StartupPath;
-			PATH+=FILENAME;
+			PATH=Application.StartupPath+FILENAME;
 		}
 		/// <summary>
 		/// Clean up any resources being used.
@@ -232,9 +231,7 @@ namespace WeatherGrabber
 		{
 			DataSet ds = new DataSet(); 
 			ds.ReadXml(PATH); 
-			DataTable dt=null; 
-			dt = ds.Tables[0]; 
-			comboRegion.DataSource = dt; 
+			comboRegion.DataSource = ds.Tables[0]; 
 			comboRegion.DisplayMember="name"; 
 			comboRegion.ValueMember="name"; 
 			// loaded is still false here, so the region handler does nothing during binding; it is

@@ -19,8 +19,7 @@ namespace WeatherGrabber {
 
     public static void Initialize(System.String FileName, System.String path) {
 
-      appPath = path;
-      appPath = appPath + "\\" + FileName;
+      appPath = path + "\\" + FileName;
       fileName = FileName;
       appSettings = new System.Data.DataSet("SettingsHandler"); 
 
